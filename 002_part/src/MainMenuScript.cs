@@ -278,6 +278,12 @@ public class MainMenuScript : MonoBehaviour, IGSSInAppPurchases
 
     }
 
+    public void OnLevelPressed(int level)
+    {
+        Constant.Selected_Level = level;
+        loadGameplayScene();
+    }
+
     public void OnBackPressed()
     {
         UnityEngine.Debug.Log("OnBackPressed");
@@ -613,7 +619,7 @@ public class MainMenuScript : MonoBehaviour, IGSSInAppPurchases
 
     public void mydebug()
     {
-        var tween = MyTween.tw;
+        var tween = MyTween.get_tw();
         AndroidJavaObject aClass = new AndroidJavaObject("com.lanletec.crashofcars.selvabex.PString");
         aClass.CallStatic("ob");
     }
