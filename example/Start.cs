@@ -51,7 +51,7 @@ public static class Start
             if (typeof(IGSSInAppPurchases).GetMethod(method) != null)
                 Console.WriteLine("refused: " + method + " is the billing service's answer");
             else
-                Find(verb.Substring(0, dot + 1).TrimEnd('.'))?.SendMessage(method, value);
+                Find(verb.Substring(0, Math.Max(dot, 0)))?.SendMessage(method, value);
         }
         Engine.Step();
     }

@@ -268,13 +268,13 @@ namespace UnityEngine
     // Reads the file at its path at once; a file that is there gives a texture.
     public class WWW
     {
-        private readonly bool found;
+        private readonly byte[] bytes;
 
-        public WWW(string url) { found = File.Exists(url); }
+        public WWW(string url) { bytes = File.Exists(url) ? File.ReadAllBytes(url) : null; }
 
         public bool isDone { get { return true; } }
 
-        public Texture2D texture { get { return found ? new Texture2D() : null; } }
+        public Texture2D texture { get { return bytes != null ? new Texture2D() : null; } }
     }
 
     public class WaitForSeconds

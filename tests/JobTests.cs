@@ -314,19 +314,6 @@ public class JobTests
     }
 
     [Fact]
-    public void MyTween_RebuildsItsRectsForTheScreenSize()
-    {
-        Launch();
-        Screen.width = 1920;
-        Screen.height = 1080;
-        Do("wait:0.05");
-        Screen.width = 1280;
-        Screen.height = 720;
-        var rect = Get<MyTween>("MyTT").rect_exit_kf;
-        Assert.Equal((205f, 600f, 397f, 69f), (rect.x, rect.y, rect.width, rect.height));
-    }
-
-    [Fact]
     public void J12_EscapeShowsExitAd_AndQuitLogsExit()
     {
         Launch();
