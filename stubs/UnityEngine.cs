@@ -424,7 +424,7 @@ namespace UnityEngine
                 BuildScene(scene);
                 if (op != null) op.isDone = true;
             }
-            var fresh = pending.Where(b => b.enabled && b.gameObject.activeInHierarchy && objects.Contains(b.gameObject)).ToList();
+            var fresh = pending.Where(b => b.enabled && b.gameObject.activeInHierarchy).ToList();
             pending.RemoveAll(fresh.Contains);
             foreach (var b in fresh) Call(b, "Awake");
             foreach (var b in fresh) Call(b, "Start");
