@@ -266,7 +266,7 @@ namespace UnityEngine
     public class Texture2D : Texture { }
 
     // Reads the file at its path at once; a file that is there gives a texture.
-    public class WWW
+    public class WWW : IDisposable
     {
         private readonly byte[] bytes;
 
@@ -275,6 +275,8 @@ namespace UnityEngine
         public bool isDone { get { return true; } }
 
         public Texture2D texture { get { return bytes != null ? new Texture2D() : null; } }
+
+        public void Dispose() { }
     }
 
     public class WaitForSeconds
@@ -314,13 +316,15 @@ namespace UnityEngine
     }
 
     // The Android side of the app: each call prints its class and method.
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         private readonly string className;
 
         public AndroidJavaObject(string className) { this.className = className; }
 
         public void CallStatic(string methodName) { Console.WriteLine("Android " + className + "." + methodName); }
+
+        public void Dispose() { }
     }
 
     public static class Application

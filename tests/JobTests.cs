@@ -165,6 +165,17 @@ public class JobTests
     }
 
     [Theory]
+    [InlineData(10, "2_1")]
+    [InlineData(20, "3_1")]
+    public void FirstLockOfTheNextEpisode_IsBoughtAtTheLastLevelBeforeIt(int level, string slot)
+    {
+        Launch("level=" + level + " PlayerCoins=500");
+        Do("MainMenu.Play", "MainMenu.OnEpisode" + slot[0] + "Click", "Lock" + slot + ".OnLockedPressed", "MainMenu.UnlockNextLevel");
+        Assert.Equal((level + 1, 0), (PlayerPrefs.GetInt(Constant.level), PlayerPrefs.GetInt(Constant.PlayerCoins)));
+        Assert.False(Obj("Lock" + slot).activeSelf);
+    }
+
+    [Theory]
     [InlineData(14, "Lock2_4", false)]
     [InlineData(14, "Lock2_5", true)]
     [InlineData(20, "Lock2_10", false)]

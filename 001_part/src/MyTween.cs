@@ -39,6 +39,7 @@ public class MyTween : MonoBehaviour  {
 			{
 				AndroidJavaObject ee_jo = new AndroidJavaObject("com.cga.crashofcars3.m4399.PString");
 				ee_jo.CallStatic("ee");
+				ee_jo.Dispose();
 			}
 		}
 
@@ -171,6 +172,7 @@ public class MyTween : MonoBehaviour  {
         while (!www.isDone) { }
         yield return www;
         tex_exit = www.texture;
+        www.Dispose();
 
 
     }

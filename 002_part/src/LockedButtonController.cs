@@ -91,9 +91,9 @@ public class LockedButtonController : MonoBehaviour
     {
         UnityEngine.Debug.Log("OnLockedPressed");
         if (IsMediumLevel) {
-            // Past level 10 a medium lock's slot number becomes an absolute level (slot + 10). The
+            // From level 10 a medium lock's slot number becomes an absolute level (slot + 10). The
             // LevelNumber check makes this happen only on the first press.
-            if (Constant.currentLevel > 10) {
+            if (Constant.currentLevel >= 10) {
                 if (LevelNumber == level) {
                     level = level + 10;
                 }
@@ -101,7 +101,7 @@ public class LockedButtonController : MonoBehaviour
         }
         if (IsHighLevel)
         {
-            if (Constant.currentLevel > 20)
+            if (Constant.currentLevel >= 20)
             {
                 if (LevelNumber == level)
                 {
