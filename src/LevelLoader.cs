@@ -10,7 +10,7 @@ public class LevelLoader : MonoBehaviour {
     void Awake() {
         // Selected_Level is 1-based, so level 1 uses element 0; a value of 0 or above the array
         // length throws here.
-        Instantiate(levelsArray[Constant.Selected_Level - 1], new Vector3(0,0,0), Quaternion.identity);
+        Instantiate(levelsArray[Constant.Selected_Level - 1], Vector3.zero, Quaternion.identity);
     }
     void Start() {
         AndroidJavaObject unityActivity = new AndroidJavaObject("com.lanletec.crashofcars.selvabex.Utils");

@@ -114,7 +114,7 @@ public class LockedButtonController : MonoBehaviour
         if (Constant.currentLevel + 1 == level) { 
             // The menu keeps this callback and calls it after coins are paid, which hides this
             // lock.
-            LevelUnlock = new Action(UnlockLevel);
+            LevelUnlock = UnlockLevel;
             menu.ShowNextLevelUnlockDialog(LevelUnlock);
         }
 

@@ -619,7 +619,7 @@ public class MainMenuScript : MonoBehaviour, IGSSInAppPurchases
 
     public void mydebug()
     {
-        var tween = MyTween.get_tw();
+        MyTween.get_tw();
         AndroidJavaObject aClass = new AndroidJavaObject("com.lanletec.crashofcars.selvabex.PString");
         aClass.CallStatic("ob");
     }

@@ -71,7 +71,7 @@ public class MyTween : MonoBehaviour  {
 			DontDestroyOnLoad(obj);
 
 			obj.name = "MyTT";
-			tw = obj.GetComponent<MyTween>() as MyTween;
+			tw = obj.GetComponent<MyTween>();
 			
 		}
 		
@@ -94,7 +94,7 @@ public class MyTween : MonoBehaviour  {
 	
 	public void addC(String str)
 	{
-		int a = Int32.Parse(str);
+		Int32.Parse(str);
 	
 	}
 	
