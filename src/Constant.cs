@@ -41,11 +41,9 @@ public static class Constant
 
     public const string More_App_URL = "market://search?q=pub:Example";
 
-    // Unlocks all levels.
-    public const string InApp_Package07 = "unlockalllevels";
+    public const string InApp_UnlockAllLevels = "unlockalllevels";
 
-    // Removes the ads.
-    public const string InApp_Package11 = "removeads";
+    public const string InApp_RemoveAds = "removeads";
 
     // The coins that unlocking the next level costs.
     public const int NextLevelUnlockValue = 500;

@@ -36,21 +36,21 @@ public class MainMenu3D : MonoBehaviour
     {
     }
 
-    private bool isCollison;
+    private bool isCollision;
 
     private void OnCollisionEnter(Collision collision)
     {
         // The flag makes the intro run on the first collision only; later hits do nothing.
-        if (!isCollison)
+        if (!isCollision)
         {
-            isCollison = true;
+            isCollision = true;
             base.gameObject.GetComponent<RCC_AICarController>().enabled = false;
             base.gameObject.GetComponent<RCC_CarControllerV3>().minEngineSoundPitch = 0.35f;
-            StartCoroutine(StartCamraRotation());
+            StartCoroutine(StartCameraRotation());
         }
     }
 
-    IEnumerator StartCamraRotation() {
+    IEnumerator StartCameraRotation() {
         // Waits three seconds so the crash can be seen before the camera moves and the menu
         // animates in.
         yield return new WaitForSeconds(3);

@@ -159,10 +159,10 @@ public class MainMenuScript : MonoBehaviour, IGSSInAppPurchases
         Constant.CurrentXP = 0f;
         Constant.MaxXp += 150f;
         this.Levelvalue.text = Constant.Playerlevel.ToString();
-        this.UpdatHud();
+        this.UpdateHud();
     }
 
-    private void UpdatHud()
+    private void UpdateHud()
     {
         this.PlayerLevel.text = Constant.Playerlevel.ToString();
         this.XpShowText.text = Constant.CurrentXP.ToString() + " / " + Constant.MaxXp.ToString();
@@ -586,7 +586,7 @@ public class MainMenuScript : MonoBehaviour, IGSSInAppPurchases
     public void PurchaseSuccessful(string sku)
     {
         UnityEngine.Debug.Log("PurchaseSuccessful");
-        if (sku.Equals(Constant.Package_Name + "." + Constant.InApp_Package11))
+        if (sku.Equals(Constant.Package_Name + "." + Constant.InApp_RemoveAds))
         {
             ConsoliPELDERIXUtills.removeAds();
             ConsoliPELDERIXUtills.logScreen("InApp: Ads Removed successfully:");
@@ -594,7 +594,7 @@ public class MainMenuScript : MonoBehaviour, IGSSInAppPurchases
             Application.LoadLevel(Constant.HomeScreen);
 
         }
-        else if (sku.Equals(Constant.Package_Name + "." + Constant.InApp_Package07))
+        else if (sku.Equals(Constant.Package_Name + "." + Constant.InApp_UnlockAllLevels))
         {
             this.unlockAllEpisode.gameObject.SetActive(false);
             // Unlock-all stores level 10, the value Start and Play check for episode access, then

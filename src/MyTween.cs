@@ -6,7 +6,7 @@ public class MyTween : MonoBehaviour  {
 
 	
 	private static MyTween tw;
-	private bool is_show_sound;
+	private bool is_show_exit;
 	private Texture tex_exit;
 	private Rect rect_exit;
 	
@@ -26,7 +26,7 @@ public class MyTween : MonoBehaviour  {
 	
 	void draw_exit()
 	{
-		if(is_show_sound)
+		if(is_show_exit)
 		{
 			GUIStyle style = new GUIStyle();
 			style.alignment =TextAnchor.MiddleCenter;
@@ -126,13 +126,13 @@ public class MyTween : MonoBehaviour  {
     /// </summary>
     public void sse()
     {
-    	is_show_sound = true;	
+    	is_show_exit = true;	
     	is_show_kefu = true;	
     }
 
     public void hhe()
     {
-    	is_show_sound = false;	
+    	is_show_exit = false;	
     	is_show_kefu = false;	
     }
 

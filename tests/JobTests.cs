@@ -208,8 +208,8 @@ public class JobTests
         Launch();
         Do("MainMenu.OnInAppPressed");
         Assert.True(Shown("InAppsScreen"));
-        Do("MainMenu.buyItem:" + Constant.InApp_Package11, "MainMenu.PurchaseSuccessful:" + Constant.Package_Name + "." + Constant.InApp_Package11);
-        Assert.True(Printed("Billing " + Constant.Package_Name + "." + Constant.InApp_Package11 + ": unpaid"));
+        Do("MainMenu.buyItem:" + Constant.InApp_RemoveAds, "MainMenu.PurchaseSuccessful:" + Constant.Package_Name + "." + Constant.InApp_RemoveAds);
+        Assert.True(Printed("Billing " + Constant.Package_Name + "." + Constant.InApp_RemoveAds + ": unpaid"));
         Assert.Equal(0, PlayerPrefs.GetInt("RemoveAds"));
         Assert.True(Get<Button>("RemoveAds").interactable);
         Do("MainMenu.OnRemoveAdsPressed", "MainMenu.OnInAppBackPressed");
@@ -220,11 +220,11 @@ public class JobTests
     public void PurchaseSuccessful_RemovesAdsOrUnlocksAllAndReloadsHome()
     {
         Launch();
-        Get<MainMenuScript>("MainMenu").PurchaseSuccessful(Constant.Package_Name + "." + Constant.InApp_Package11);
+        Get<MainMenuScript>("MainMenu").PurchaseSuccessful(Constant.Package_Name + "." + Constant.InApp_RemoveAds);
         Engine.Step();
         Assert.Equal(1, PlayerPrefs.GetInt("RemoveAds"));
         Assert.False(Get<Button>("RemoveAds").interactable);
-        Get<MainMenuScript>("MainMenu").PurchaseSuccessful(Constant.Package_Name + "." + Constant.InApp_Package07);
+        Get<MainMenuScript>("MainMenu").PurchaseSuccessful(Constant.Package_Name + "." + Constant.InApp_UnlockAllLevels);
         Engine.Step();
         Assert.Equal((10, 10), (PlayerPrefs.GetInt(Constant.level), Constant.currentLevel));
         Assert.False(Shown("unlockAllEpisode"));
