@@ -12,10 +12,6 @@ public class MainMenu3D : MonoBehaviour
 
     private GameObject Menu;
 
-    public MainMenu3D()
-    {
-    }
-
     private void Start()
     {
         this.Menu = GameObject.FindGameObjectWithTag("Menu");

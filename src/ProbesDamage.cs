@@ -10,10 +10,6 @@ public class ProbesDamage : MonoBehaviour
 
     public GameObject Explosion;
 
-    public ProbesDamage()
-    {
-    }
-
     private void Start()
     {
     }

@@ -8,7 +8,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job of shared/jobs.md, then the rules that the jobs rest on; each runs the scripts as the start joins them.
+// One test a job, then the rules that the jobs rest on; each runs the scripts as the start joins them.
 public class JobTests
 {
     // The scripts' static state as a new process has it.
@@ -45,7 +45,7 @@ public class JobTests
     private bool Printed(string line) { return output.ToString().Contains(line); }
 
     [Fact]
-    public void J1_MenuStart_LoadsSavedProgressAndShowsAdsAfterOneSecond()
+    public void MenuStart_LoadsSavedProgressAndShowsAdsAfterOneSecond()
     {
         Launch("level=23 RemoveAds=1 ChartBoastPart=1");
         Assert.Single(Engine.Objects, o => o.name == "MyTT");
@@ -63,7 +63,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_Navigation_OpensEpisodeAndLevelScreensAndGoesBack()
+    public void Navigation_OpensEpisodeAndLevelScreensAndGoesBack()
     {
         Launch("level=11");
         Do("MainMenu.Play");
@@ -103,7 +103,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_Settings_ToggleFromSavedStatusAndStaySaved()
+    public void Settings_ToggleFromSavedStatusAndStaySaved()
     {
         Launch("SoundStatus=1 MusicStatus=1");
         Assert.False(Get<AudioSource>("MenuMusic").isPlaying);
@@ -133,7 +133,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_RateUsAndMoreGames_OpenTheStore()
+    public void RateUsAndMoreGames_OpenTheStore()
     {
         Launch();
         Do("MainMenu.RateUsPressed");
@@ -149,7 +149,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_NextLevelLock_IsBoughtWithCoins()
+    public void NextLevelLock_IsBoughtWithCoins()
     {
         Launch("level=3 PlayerCoins=600");
         Do("MainMenu.Play", "MainMenu.OnEpisode1Click");
@@ -203,7 +203,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_Store_AsksBillingWhichAnswersUnpaid()
+    public void Store_AsksBillingWhichAnswersUnpaid()
     {
         Launch();
         Do("MainMenu.OnInAppPressed");
@@ -231,7 +231,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_ChosenLevel_LoadsThroughLoadingAndPlacesThePlayer()
+    public void ChosenLevel_LoadsThroughLoadingAndPlacesThePlayer()
     {
         Launch("level=5");
         Do("MainMenu.Play", "MainMenu.OnEpisode1Click", "MainMenu.OnLevelPressed:3");
@@ -251,7 +251,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_Drum_HurtsThePlayerOncePerTwoSecondsAndExplodes()
+    public void Drum_HurtsThePlayerOncePerTwoSecondsAndExplodes()
     {
         Gameplay();
         Do("crash:Drum,Player", "crash:Drum,Player");
@@ -272,7 +272,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_FirstCrash_StopsTheCarThenTurnsCameraAndMenu()
+    public void FirstCrash_StopsTheCarThenTurnsCameraAndMenu()
     {
         Launch();
         Do("crash:Car,AnotherCar");
@@ -286,7 +286,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_Isnext_ShowsTheMenuAtOnce()
+    public void Isnext_ShowsTheMenuAtOnce()
     {
         Launch("", isNext: true);
         Assert.False(Get<RCC_AICarController>("Car").enabled || Shown("AnotherCar"));
@@ -295,7 +295,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_Camera_FollowsEachTargetInTurnAndPropTurns()
+    public void Camera_FollowsEachTargetInTurnAndPropTurns()
     {
         Launch();
         var camera = Obj("Main Camera").transform;
@@ -310,7 +310,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_ExitOverlay_ShowsOnSseAndTapCallsAndroid()
+    public void ExitOverlay_ShowsOnSseAndTapCallsAndroid()
     {
         Launch();
         Do("MyTT.sse");
@@ -325,7 +325,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_EscapeShowsExitAd_AndQuitLogsExit()
+    public void EscapeShowsExitAd_AndQuitLogsExit()
     {
         Launch();
         Do("key:Escape");
