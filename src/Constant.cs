@@ -12,7 +12,7 @@ public static class Constant
 
     public static int currentLevel = 1;
 
-    public static int NumberOfLeveUnlock;
+    public static int NumberOfLevelUnlock;
 
     public static bool Isnext;
 
@@ -24,7 +24,7 @@ public static class Constant
 
     public static int LevelBaseCoins;
 
-    public static bool IsNeXtLevelUnlock;
+    public static bool IsNextLevelUnlock;
 
     // PlayerPrefs keys.
     public const string level = "level";

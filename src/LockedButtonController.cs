@@ -43,11 +43,11 @@ public class LockedButtonController : MonoBehaviour
         }
         
         if (this.IsMediumLevel) {
-            // Below level 20 the medium locks compare against NumberOfLeveUnlock, which Start sets
+            // Below level 20 the medium locks compare against NumberOfLevelUnlock, which Start sets
             // to the saved level mod 10, so level is a 1-10 slot here; for example saved level 14
             // gives 4.
             if (Constant.currentLevel < 20) {
-                if (Constant.NumberOfLeveUnlock >= level) {
+                if (Constant.NumberOfLevelUnlock >= level) {
                     this.gameObject.SetActive(false);
                 }
                 else {
@@ -66,7 +66,7 @@ public class LockedButtonController : MonoBehaviour
             // The same slot check for high locks applies until currentLevel reaches 30.
             if (Constant.currentLevel < 30)
             {
-                if (Constant.NumberOfLeveUnlock >= level)
+                if (Constant.NumberOfLevelUnlock >= level)
                 {
                     this.gameObject.SetActive(false);
                 }

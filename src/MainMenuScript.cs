@@ -124,7 +124,7 @@ public class MainMenuScript : MonoBehaviour, IGSSInAppPurchases
         {
             Constant.currentLevel = PlayerPrefs.GetInt(Constant.level);
             // For example saved level 23 gives a slot of 3 within its episode.
-            Constant.NumberOfLeveUnlock = (PlayerPrefs.GetInt(Constant.level) % 10);
+            Constant.NumberOfLevelUnlock = (PlayerPrefs.GetInt(Constant.level) % 10);
         }
         // Unlock-all is hidden once level 10 is reached, the value the purchase also stores.
         if (Constant.currentLevel >= 10 ) { 
@@ -566,7 +566,7 @@ public class MainMenuScript : MonoBehaviour, IGSSInAppPurchases
             Constant.currentLevel = Constant.currentLevel + 1;
             PlayerPrefs.SetInt(Constant.PlayerCoins, PlayerPrefs.GetInt(Constant.PlayerCoins) - Constant.NextLevelUnlockValue);
             LevelUnlock();
-            Constant.IsNeXtLevelUnlock = true;
+            Constant.IsNextLevelUnlock = true;
             UpdateCoins();
         }
         else {

@@ -52,7 +52,7 @@ public class JobTests
         Assert.True(Printed("PString.ob"));
         Assert.True(Get<AudioSource>("MenuMusic").isPlaying);
         Assert.Equal(Obj("play"), BackStack.stack.Peek());
-        Assert.Equal((23, 3), (Constant.currentLevel, Constant.NumberOfLeveUnlock));
+        Assert.Equal((23, 3), (Constant.currentLevel, Constant.NumberOfLevelUnlock));
         Assert.False(Shown("unlockAllEpisode"));
         Assert.False(Get<Button>("RemoveAds").interactable);
         Assert.True(Printed("Ad 1"));
